@@ -7,7 +7,8 @@ dotnet build -v q -nologo tests || exit 1
 export LD_PRELOAD=$PWD/stubs/libptyserial.so
 if [ "$1" = test ]; then
     python3 stubs/modbus_device.py /tmp/ttyModbusTest > device.log & device=$!
-    xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+    packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+    xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
         tests/bin/Debug/net48/ModbusTest.Tests.dll -parallel none
 else
     python3 stubs/modbus_device.py /tmp/ttyModbus & device=$!
