@@ -2,7 +2,8 @@
 # Starts ModbusTest beside the device stand-in at /tmp/ttyModbus: bash run.sh
 # Runs the tests beside a stand-in of their own at /tmp/ttyModbusTest: bash run.sh test
 cd "$(dirname "$0")"
-dotnet build -v q -nologo tests || exit 1
+[ "$1" = test ] && project=tests
+dotnet build -v q -nologo $project || exit 1
 [ -f stubs/libptyserial.so ] || gcc -shared -fPIC -o stubs/libptyserial.so stubs/ptyserial.c -ldl || exit 1
 export LD_PRELOAD=$PWD/stubs/libptyserial.so
 if [ "$1" = test ]; then
