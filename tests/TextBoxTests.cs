@@ -9,7 +9,8 @@ namespace ModbusTest.Tests
 {
     public class TextBoxTests
     {
-        // Sends each character to the box as a WM_CHAR message, as typing does.
+        // Sends each character to the box as a WM_CHAR message, as typing does. "\u0131" (ı) is a
+        // letter whose low byte is the digit 1.
         static void Type(TextBox box, string text)
         {
             MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -23,8 +24,10 @@ namespace ModbusTest.Tests
             using (IntTextBox box = new IntTextBox())
             {
                 Assert.Equal(0, box.TextValue);
-                Type(box, "1a2");
+                Type(box, "1a\u01312");
                 Assert.Equal("12", box.Text);
+                box.TextValue = -5;
+                Assert.Equal(-5, box.TextValue);
             }
         }
 
@@ -33,7 +36,7 @@ namespace ModbusTest.Tests
         {
             using (HexTextBox box = new HexTextBox())
             {
-                Type(box, "1fG");
+                Type(box, "1fG\u0131");
                 Assert.Equal("1f", box.Text);
                 box.TextValue = 255;
                 Assert.Equal("FF", box.Text);

@@ -21,15 +21,15 @@ namespace CellMonitor
         }
 
         /// <summary>
-        /// The "0" prefix makes an empty box read as 0, e.g. "" parses as "0". More digits than
-        /// int.MaxValue can hold make int.Parse throw OverflowException.
+        /// An empty box reads as 0, e.g. "" parses as "0". More digits than int.MaxValue can hold
+        /// make int.Parse throw OverflowException.
         /// </summary>
         [Description("获取或设置整数值")]
         public int TextValue
         {
             get
             {
-                return int.Parse("0" + this.Text);
+                return int.Parse(this.Text == "" ? "0" : this.Text);
             }
             set
             {
@@ -43,7 +43,7 @@ namespace CellMonitor
                 // Only ASCII digits and backspace (8) reach the base control. Every other typed
                 // character is dropped.
                 case WM_CHAR:
-                    byte s = (byte)(int)m.WParam;
+                    int s = (int)m.WParam;
                     if ((s >= 48 && s <= 57) || s == 8)//isnum
                     {
                         base.WndProc(ref m);

@@ -45,7 +45,7 @@ namespace CommLinker
                 // Only 0-9, A-F, a-f and backspace (8) reach the base control. Other typed
                 // characters are dropped.
                 case WM_CHAR:
-                    byte s = (byte)(int)m.WParam;
+                    int s = (int)m.WParam;
                     if ((s >= 48 && s <= 57) || (s >= 65 && s <= 70) || (s >= 97 && s <= 102) || s == 8)//isnum
                     {
                         base.WndProc(ref m);
