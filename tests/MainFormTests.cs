@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -118,6 +119,24 @@ namespace ModbusTest.Tests
             string[] log = File.ReadAllLines("c:\\ModbusTest.txt");
             Assert.EndsWith(" send: 01 03 00 10 00 03 04 0E", log[log.Length - 2]);
             Assert.EndsWith(records[1].Substring(records[1].IndexOf(" recv:")), log[log.Length - 1]);
+        }
+
+        [DllImport("libc")] static extern int posix_openpt(int flags);
+        [DllImport("libc")] static extern int unlockpt(int fd);
+        [DllImport("libc")] static extern IntPtr ptsname(int fd);
+        [DllImport("libc")] static extern int close(int fd);
+
+        [Fact]
+        public void Write_LineGoneAfterOpen_Fails()
+        {
+            // A serial line of its own, whose far end is closed once the port is open.
+            int line = posix_openpt(2);
+            unlockpt(line);
+            Open(Marshal.PtrToStringAnsi(ptsname(line)));
+            close(line);
+            Get<TextBox>("txtValues").Text = "1";
+            Click("btnWrite");
+            Assert.Equal("写寄存器失败！", Messages.Last());
         }
 
         [Fact]

@@ -199,10 +199,17 @@ namespace ModbusTest
                 if (serialPort1.IsOpen)
                 {
                     TRACE("send ...");
+                    // The request length is cleared before sending, so a failed send returns 0
+                    // and not the request as a reply.
+                    int sendLength = m_Length;
+                    m_Length = 0;
+                    // Bytes left from a late reply or noise would be read as the start of this
+                    // reply.
+                    serialPort1.DiscardInBuffer();
                     // 写数据到串行端口
-                    serialPort1.Write(buf, 0, m_Length);
+                    serialPort1.Write(buf, 0, sendLength);
                     //记录通讯记录
-                    WriteRecord(buf, m_Length, true);
+                    WriteRecord(buf, sendLength, true);
 
                     TRACE("recvive ...");
                     //读数据
