@@ -213,7 +213,6 @@ namespace ModbusTest
 
                     TRACE("recvive ...");
                     //读数据
-                    m_Length = 0;
                     int t1 = System.Environment.TickCount;
                     // The unchecked int subtraction stays correct when TickCount wraps around.
                     while ((System.Environment.TickCount - t1) <= (OverTime * 1000))
