@@ -161,7 +161,7 @@ namespace ModbusTest
                     {
                         // Alignment 3 right-pads each two-digit byte, so every byte is preceded by
                         // one space.
-                        swLog.Write("{0,03:X2}", (int)data[i]);
+                        swLog.Write("{0,03:X2}", data[i]);
                     }
                     swLog.Flush();
                     swLog.Close();
@@ -403,21 +403,21 @@ namespace ModbusTest
             /// </summary>
             public ushort GetAddr()
             {
-                return (ushort)(buf[1+1] + buf[1] * 256);
+                return (ushort)(buf[2] + buf[1] * 256);
             }
             public void SetAddr(ushort addr)
             {
                 buf[1] = ModbusClass.HIBYTE(addr);
-                buf[1+1] = ModbusClass.LOBYTE(addr);
+                buf[2] = ModbusClass.LOBYTE(addr);
             }
             public ushort GetRegNum()
             {
-                return (ushort)(buf[3+1] + buf[3] * 256);
+                return (ushort)(buf[4] + buf[3] * 256);
             }
             public void SetRegNum(ushort num)
             {
                 buf[3] = ModbusClass.HIBYTE(num);
-                buf[3+1] = ModbusClass.LOBYTE(num);
+                buf[4] = ModbusClass.LOBYTE(num);
             }
 
             public override int GetLength()
@@ -496,16 +496,16 @@ namespace ModbusTest
 
             public ushort GetAddr()
             {
-                return (ushort)(buf[1+1] + buf[1] * 256);
+                return (ushort)(buf[2] + buf[1] * 256);
             }
             public void SetAddr(ushort addr)
             {
                 buf[1] = ModbusClass.HIBYTE(addr);
-                buf[1+1] = ModbusClass.LOBYTE(addr);
+                buf[2] = ModbusClass.LOBYTE(addr);
             }
             public ushort GetRegNum()
             {
-                return (ushort)(buf[3+1] + buf[3] * 256);
+                return (ushort)(buf[4] + buf[3] * 256);
             }
             /// <summary>
             /// Also writes the byte count at buf[5] (num * 2). Call this before GetLength and
@@ -514,15 +514,15 @@ namespace ModbusTest
             public void SetRegNum(ushort num)
             {
                 buf[3] = ModbusClass.HIBYTE(num);
-                buf[3+1] = ModbusClass.LOBYTE(num);
-                buf[4+1] = (byte)(num*2);
+                buf[4] = ModbusClass.LOBYTE(num);
+                buf[5] = (byte)(num*2);
             }
 
             public void SetReg(int index, ushort val)
             {
                 // Register index i goes to buf[6+2i] and buf[7+2i], high byte first.
-                buf[5+1 + index * 2] = ModbusClass.HIBYTE(val);
-                buf[6+1 + index * 2] = ModbusClass.LOBYTE(val);
+                buf[6 + index * 2] = ModbusClass.HIBYTE(val);
+                buf[7 + index * 2] = ModbusClass.LOBYTE(val);
             }
 
             public override int GetLength()
@@ -544,21 +544,21 @@ namespace ModbusTest
             /// </summary>
             public ushort GetAddr()
             {
-                return (ushort)(buf[1+1] + buf[1] * 256);
+                return (ushort)(buf[2] + buf[1] * 256);
             }
             public void SetAddr(ushort addr)
             {
                 buf[1] = ModbusClass.HIBYTE(addr);
-                buf[1+1] = ModbusClass.LOBYTE(addr);
+                buf[2] = ModbusClass.LOBYTE(addr);
             }
             public ushort GetRegNum()
             {
-                return (ushort)(buf[3+1] + buf[3] * 256);
+                return (ushort)(buf[4] + buf[3] * 256);
             }
             public void SetRegNum(ushort num)
             {
                 buf[3] = ModbusClass.HIBYTE(num);
-                buf[3+1] = ModbusClass.LOBYTE(num);
+                buf[4] = ModbusClass.LOBYTE(num);
             }
 
             public override int GetLength()
